@@ -318,4 +318,75 @@ public partial class GatewayJsonContext : JsonSerializerContext
         properties[1].IsSetNullable = false;
         return properties;
     }
+
+    private JsonTypeInfo<global::Pelrivio.Gateway.Model.Data.Guild.GatewayBanData>? _GatewayBanData;
+    private JsonTypeInfo<global::Pelrivio.Gateway.Model.Data.Guild.GatewayBanUser>? _GatewayBanUser;
+    private JsonTypeInfo<global::Pelrivio.Gateway.Model.Data.Guild.GatewayEmojiUpdate>? _GatewayEmojiUpdate;
+
+    /// <summary>
+    /// Keys are emitted in a fixed order: guild id first, then emojis.
+    /// </summary>
+    private void GatewayEmojiUpdateSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::Pelrivio.Gateway.Model.Data.Guild.GatewayEmojiUpdate? value)
+    {
+        if (value is null)
+        {
+            writer.WriteNullValue();
+            return;
+        }
+        writer.WriteStartObject();
+        writer.WritePropertyName(PropName_guild_id);
+        JsonSerializer.Serialize(writer, value.GuildId, Snowflake);
+        {
+            var __value = value.Emojis;
+            // As with a ban's user, null emojis are left out rather than written as null.
+            if(__value is not null)
+            {
+                writer.WritePropertyName(PropName_emojis);
+                JsonSerializer.Serialize(writer, __value, GuildEmojiResponseArray);
+            }
+        }
+        writer.WriteEndObject();
+    }
+
+    private static JsonParameterInfoValues[] GatewayEmojiUpdateCtorParamInit() => new JsonParameterInfoValues[]
+    {
+        new JsonParameterInfoValues
+        {
+            Name = "GuildId",
+            ParameterType = typeof(global::Pelrivio.Core.Types.Snowflake),
+            Position = 0,
+            HasDefaultValue = false,
+            DefaultValue = null,
+            IsNullable = false
+        },
+        new JsonParameterInfoValues
+        {
+            Name = "Emojis",
+            ParameterType = typeof(global::Pelrivio.Dto.Guilds.Emoji.GuildEmojiResponse[]),
+            Position = 1,
+            HasDefaultValue = false,
+            DefaultValue = null,
+            IsNullable = false
+        }
+    };
+
+    /// <summary>
+    /// Resolves the three types above through their Create_ methods. It goes in a
+    /// TypeInfoResolverChain after this context, which does not list them.
+    /// </summary>
+    public IJsonTypeInfoResolver HandWrittenTypeInfoResolver => new HandWrittenResolver(this);
+
+    private sealed class HandWrittenResolver(GatewayJsonContext context) : IJsonTypeInfoResolver
+    {
+        public JsonTypeInfo? GetTypeInfo(global::System.Type type, global::System.Text.Json.JsonSerializerOptions options)
+        {
+            if (type == typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayBanData))
+                return context.Create_GatewayBanData(options);
+            if (type == typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayBanUser))
+                return context.Create_GatewayBanUser(options);
+            if (type == typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayEmojiUpdate))
+                return context.Create_GatewayEmojiUpdate(options);
+            return null;
+        }
+    }
 }

@@ -3,23 +3,18 @@
 
 namespace Pelrivio.Gateway.Model
 {
-    using global::Pelrivio.Dto.Auth;
     using global::Pelrivio.Dto.Channels;
     using global::Pelrivio.Dto.Channels.GroupDm;
     using global::Pelrivio.Dto.Channels.Text.Messages;
     using global::Pelrivio.Dto.Channels.Text.Messages.Attachments;
     using global::Pelrivio.Dto.Channels.Text.Messages.Embeds;
-    using global::Pelrivio.Dto.Channels.Text.Messages.Embeds.Response;
     using global::Pelrivio.Dto.Channels.Text.Messages.Reactions;
     using global::Pelrivio.Dto.Channels.Text.Messages.Reference;
-    using global::Pelrivio.Dto.Channels.Voice;
     using global::Pelrivio.Dto.Guilds;
     using global::Pelrivio.Dto.Guilds.Emoji;
     using global::Pelrivio.Dto.Guilds.Members;
     using global::Pelrivio.Dto.Guilds.Roles;
-    using global::Pelrivio.Dto.Guilds.Settings;
     using global::Pelrivio.Dto.Guilds.Stickers;
-    using global::Pelrivio.Dto.Packs;
     using global::Pelrivio.Dto.SavedMedia;
     using global::Pelrivio.Dto.Users;
     using global::Pelrivio.Dto.Users.GuildSettings;
@@ -59,9 +54,7 @@ namespace Pelrivio.Gateway.Model
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.Roles.GatewayGuildRoleDelete))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.Roles.GatewayGuildRoleBulk))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.User.GatewayGuildMember))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayEmojiUpdate))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayStickerUpdate))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayBanData))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Channel.GatewayBulkChannelUpdate))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Channel.GatewayChannelPinsUpdate))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Channel.GatewayChannelPinsAck))]
@@ -86,6 +79,16 @@ namespace Pelrivio.Gateway.Model
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Guild.GatewayPassiveUpdate))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.GuildMemberCountsUpdate))]
     [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.GuildMemberCountRequest))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Gateway.Model.Data.Channel.GatewayGroupChange))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Users.UserPrivateReponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Users.Settings.UserSettings))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Users.GuildSettings.UserGuildSettingsResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Users.Relationships.RelationshipResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.SavedMedia.FavoriteMemeResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Guilds.GuildResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Guilds.AuditLog.GuildAuditLogEntryResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Channels.ChannelResponse))]
+    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::Pelrivio.Dto.Channels.Text.Messages.MessageResponse))]
     public partial class GatewayJsonContext : global::System.Text.Json.Serialization.JsonSerializerContext, global::System.Text.Json.Serialization.Metadata.IJsonTypeInfoResolver
     {
     }

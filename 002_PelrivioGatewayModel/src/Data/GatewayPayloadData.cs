@@ -30,26 +30,6 @@ public record ReadyPayload(
     string SessionId
 ) : GatewayEvent();
 
-public record IdentifyPayloadData(
-    string Token,
-    GatewayDeviceProperties Properties,
-    string[] IgnoredGatewayEvents,
-    GatewayPresence Presence
-) : GatewayEvent;
-
-/// <summary>
-/// Positional order is Mobile before Afk, while Deconstruct yields afk before mobile. Match by
-/// name, not by position.
-/// </summary>
-public sealed record PresenceUpdate(UserStatus Status, bool? Mobile = null, bool? Afk = null, CustomStatus? CustomStatus = null) : GatewayEvent {
-    public static void Deconstruct(PresenceUpdate presenceUpdate, out UserStatus status, out bool? afk, out bool? mobile, out CustomStatus? customStatus) {
-        status = presenceUpdate.Status;
-        afk = presenceUpdate.Afk;
-        mobile = presenceUpdate.Mobile;
-        customStatus = presenceUpdate.CustomStatus;
-    }
-}
-
 /// <summary>
 /// The hello payload data sent by the server on initial connection.
 /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using Pelrivio.Core.Model;
 using Pelrivio.Dto.Users;
 
 namespace Pelrivio.Gateway.Model.Data;
@@ -8,7 +7,7 @@ namespace Pelrivio.Gateway.Model.Data;
 /// <summary>
 ///     The main data for an <see cref="IdentifyPayload" />.
 /// </summary>
-public record IdentifyPayloadData
+public record IdentifyPayloadData : GatewayEvent
 {
     /// <summary>
     ///     Initializes a new record of type <see cref="IdentifyPayloadData" />.
@@ -94,4 +93,4 @@ public record PresenceUpdate(
     bool? Mobile = false,
     bool? Afk = false,
     CustomStatus? CustomStatus = null
-);
+) : GatewayEvent;

@@ -1,0 +1,10 @@
+namespace Pelrivio.Dto.Channels;
+
+public enum ChannelType {
+    GuildText,
+    Dm,
+    GuildVoice,
+    GroupDm,
+    GuildCategory,
+    GuildLink
+}

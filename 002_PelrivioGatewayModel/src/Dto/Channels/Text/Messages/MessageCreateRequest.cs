@@ -1,0 +1,3 @@
+namespace Pelrivio.Dto.Channels.Text.Messages;
+
+public record MessageCreateRequest(string? Content);

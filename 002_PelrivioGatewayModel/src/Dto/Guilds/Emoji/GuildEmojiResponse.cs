@@ -1,0 +1,5 @@
+using Pelrivio.Core.Types;
+
+namespace Pelrivio.Dto.Guilds.Emoji;
+
+public record GuildEmojiResponse(Snowflake Id, string Name, bool Animated);

@@ -1,0 +1,3 @@
+namespace Pelrivio.Dto.Users;
+
+public record CustomStatus(string? Text);

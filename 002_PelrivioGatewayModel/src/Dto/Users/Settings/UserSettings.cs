@@ -1,0 +1,3 @@
+namespace Pelrivio.Dto.Users.Settings;
+
+public record UserSettings(UserStatus Status, string? Locale);

@@ -1,0 +1,8 @@
+namespace Pelrivio.Dto.Users;
+
+public enum UserStatus {
+    Online,
+    Idle,
+    Dnd,
+    Invisible
+}

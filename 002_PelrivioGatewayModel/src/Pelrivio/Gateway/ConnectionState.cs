@@ -1,0 +1,10 @@
+namespace Pelrivio.Gateway;
+
+public enum ConnectionState {
+    Offline,
+    Connecting,
+    Authenticating,
+    Connected,
+    Reconnecting,
+    Disconnected
+}
