@@ -26,12 +26,13 @@ internal static class RequestBuilderExtensions
             async start =>
             {
                 var response = await messagesRequestBuilder.Pins.ListPinsAsync(limitPerPage, start, cancellationToken);
-                // A null or HasMore-false response yields null, so the page that holds the final
-                // pins is dropped rather than returned.
-                return response is not { HasMore: true }
+                // An empty response yields null and ends the paging. Otherwise the page is returned,
+                // with its oldest pin's time as the cursor of the next page while HasMore says
+                // older pins remain.
+                return response is not { Items.Length: > 0 }
                     ? null
                     : new Page<DateTimeOffset, Message>(
-                        response.Items[0].PinnedAt,
+                        response.HasMore ? response.Items[^1].PinnedAt : null,
                         [.. response.Items.Select(m => messageMapper.MapFromResponse(m.Message))]
                     );
             }

@@ -1,0 +1,76 @@
+using Pelrivio.Application.Entities.Channels.Guilds;
+using Pelrivio.Application.Entities.Channels.Partial;
+using Pelrivio.Application.Entities.Channels.Private;
+using Pelrivio.Application.Entities.Guilds;
+using Pelrivio.Application.Entities.Users;
+using Pelrivio.Application.State.Ref;
+using Pelrivio.Dto.Channels;
+
+namespace Pelrivio.Application.Entities.Channels;
+
+internal sealed class ChannelMapper
+{
+    private readonly FluxerApplication _fluxerApplication;
+
+    public ChannelMapper(FluxerApplication fluxerApplication)
+    {
+        _fluxerApplication = fluxerApplication;
+    }
+
+    /// <summary>
+    /// Categories, link channels, DMs and group DMs get their classes, other types a
+    /// PartialChannel. A link channel's parent is the cached parent's ref, null if it is not
+    /// cached; recipients go into the users cache.
+    /// </summary>
+    public IChannel MapFromResponse(ChannelResponse response)
+    {
+        var app = _fluxerApplication;
+        return response.Type switch
+        {
+            ChannelType.GuildCategory => new GuildCategory(app, GuildRef(response))
+            {
+                Id = response.Id,
+                Name = response.Name!
+            },
+            ChannelType.GuildLink => new GuildLinkChannel(app, GuildRef(response))
+            {
+                Id = response.Id,
+                Name = response.Name!,
+                Url = response.Url!,
+                ParentRef = response.ParentId is { } parentId ? app.Channels.GetValueOrDefault(parentId) : null
+            },
+            ChannelType.Dm => new Dm(app, RecipientsRef(response)) { Id = response.Id },
+            ChannelType.GroupDm => new GroupDm(app, RecipientsRef(response))
+            {
+                Id = response.Id,
+                Name = response.Name!,
+                IconHash = response.Icon,
+                OwnerId = response.OwnerId ?? default,
+                Nicks = (response.Nicks ?? []).AsReadOnly()
+            },
+            _ => new PartialChannel
+            {
+                Id = response.Id,
+                Name = response.Name ?? "",
+                Type = response.Type,
+                Recipients = response.Recipients?.Select(r => new PartialChannelRecipient { Username = r.Username }).ToArray()
+            }
+        };
+    }
+
+    /// <summary>
+    /// A guild not cached yet gets a ref with only its id, which its GUILD_CREATE later swaps.
+    /// </summary>
+    private CacheRef<Guild> GuildRef(ChannelResponse response)
+    {
+        return _fluxerApplication.Guilds.GetOrAdd(
+            response.GuildId!.Value,
+            id => new CacheRef<Guild>(id, new Guild { Id = id })
+        );
+    }
+
+    private CacheRef<GlobalUser>[] RecipientsRef(ChannelResponse response)
+    {
+        return [.. (response.Recipients ?? []).Select(_fluxerApplication.CacheUser)];
+    }
+}

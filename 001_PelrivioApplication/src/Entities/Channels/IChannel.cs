@@ -1,0 +1,10 @@
+using Pelrivio.Application.State;
+using Pelrivio.Core.Types;
+
+namespace Pelrivio.Application.Entities.Channels;
+
+public interface IChannel : IFormattable, ICloneable<IChannel>
+{
+    Snowflake Id { get; }
+    string DisplayName { get; }
+}

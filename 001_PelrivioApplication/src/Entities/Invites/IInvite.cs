@@ -1,0 +1,7 @@
+namespace Pelrivio.Application.Entities.Invites;
+
+public interface IInvite
+{
+    string Code { get; }
+    DateTimeOffset CreatedAt { get; }
+}

@@ -1,0 +1,6 @@
+namespace Pelrivio.Application.Model.Messages;
+
+public enum MessageType
+{
+    Default = 0
+}
