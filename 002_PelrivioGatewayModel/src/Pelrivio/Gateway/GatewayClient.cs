@@ -152,6 +152,9 @@ public sealed partial class GatewayClient {
             catch (WebSocketException ex) {
                 Log.WebSocketException(_logger, ex);
             }
+            catch (OperationCanceledException) {
+                Log.ConnectionCancelled(_logger);
+            }
             catch (Exception ex) {
                 Log.GatewayPayloadException(_logger, ex);
             }
