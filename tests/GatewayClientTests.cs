@@ -56,12 +56,16 @@ public class GatewayClientTests : IAsyncLifetime {
         client.ConnectionStateChanged += states.Enqueue;
         var ready = Next<ReadyPayload>(h => client.Ready += h);
         var guild = Next<GatewayGuildCreate>(h => client.GuildCreate += h);
+        var connected = Next<ConnectionState>(h => client.ConnectionStateChanged += s => {
+            if (s == ConnectionState.Connected) h(s);
+        });
         _run = client.RunAsync(_standIn.GatewayUri, _stop.Token);
 
+        await connected.Task.WaitAsync(Timeout);
+        Assert.Equal([ConnectionState.Connecting, ConnectionState.Authenticating, ConnectionState.Connected], states.Take(3));
+        Assert.Equal((await ready.Task).SessionId, client.SessionId);
         var guildCreate = await guild.Task.WaitAsync(Timeout);
         Assert.Equal(("Stand-in Guild", 3), (guildCreate.Name, guildCreate.Channels.Length));
-        Assert.Equal((await ready.Task).SessionId, client.SessionId);
-        Assert.Equal([ConnectionState.Connecting, ConnectionState.Authenticating, ConnectionState.Connected], states.Take(3));
     }
 
     [Fact]
