@@ -20,7 +20,7 @@ namespace Pelrivio.Tests;
 /// FluxerApplication against the stand-in server, through its public surface.
 /// </summary>
 public class ApplicationTests {
-    private static FluxerApplication App(StandInFixture s) => new(new FluxerConfig {
+    internal static FluxerApplication App(StandInFixture s) => new(new FluxerConfig {
         CredentialProvider = () => Task.FromResult<ITokenCredentials>(new TokenCredentials(s.Token)),
         ApiUri = s.ApiUri,
         GatewayUri = s.GatewayUri,

@@ -1,7 +1,4 @@
 using Microsoft.Extensions.Logging.Abstractions;
-using Pelrivio.Application;
-using Pelrivio.Core;
-using Pelrivio.Core.Credentials;
 using Pelrivio.Example;
 using Pelrivio.Gateway.Model.Data.Channel.Message;
 
@@ -23,11 +20,7 @@ public class ExampleTests {
     [Fact]
     public async Task AGuildOnlyCommandIsRefusedInADm() {
         await using var standIn = await StandInFixture.StartAsync();
-        var application = new FluxerApplication(new FluxerConfig {
-            CredentialProvider = () => Task.FromResult<ITokenCredentials>(new TokenCredentials(standIn.Token)),
-            ApiUri = standIn.ApiUri
-        });
-        var host = new ExampleHost(application, NullLoggerFactory.Instance, new EchoModule());
+        var host = new ExampleHost(ApplicationTests.App(standIn), NullLoggerFactory.Instance, new EchoModule());
         GatewayMessage Message(string content) => new(1, 3000, new(101, "alice"), content, DateTimeOffset.UtcNow);
 
         Assert.False(await host.HandleAsync(Message("+guild")));

@@ -15,11 +15,13 @@ namespace Pelrivio.Gateway;
 /// </summary>
 public sealed partial class FluxerJsonProtocol : IWebSocketProtocol<GatewayPayload> {
     private readonly ILogger _logger;
+    private readonly JsonTypeInfo<GatewayPayload> _payloadInfo;
 
     public FluxerJsonProtocol(FluxerConfig config) {
         _logger = config.LoggerFactory.CreateLogger<FluxerJsonProtocol>();
         Options = new JsonSerializerOptions(GatewayJsonContext.Default.Options);
         Options.TypeInfoResolverChain.Add(GatewayJsonContext.Default.HandWrittenTypeInfoResolver);
+        _payloadInfo = (JsonTypeInfo<GatewayPayload>)Options.GetTypeInfo(typeof(GatewayPayload));
     }
 
     /// <summary>
@@ -28,10 +30,10 @@ public sealed partial class FluxerJsonProtocol : IWebSocketProtocol<GatewayPaylo
     public JsonSerializerOptions Options { get; }
 
     public byte[] Serialize(GatewayPayload payload) =>
-        JsonSerializer.SerializeToUtf8Bytes(payload, (JsonTypeInfo<GatewayPayload>)Options.GetTypeInfo(typeof(GatewayPayload)));
+        JsonSerializer.SerializeToUtf8Bytes(payload, _payloadInfo);
 
     public GatewayPayload Deserialize(ReadOnlySpan<byte> message) {
-        var payload = JsonSerializer.Deserialize(message, (JsonTypeInfo<GatewayPayload>)Options.GetTypeInfo(typeof(GatewayPayload)))!;
+        var payload = JsonSerializer.Deserialize(message, _payloadInfo)!;
         var dataType = payload.Opcode switch {
             GatewayOpCode.Hello => typeof(HelloPayloadData),
             GatewayOpCode.InvalidSession => typeof(bool),
