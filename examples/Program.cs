@@ -1,5 +1,6 @@
 // One short example: runs a FluxerApplication against a server (the stand-in in stubs/), hosts the
-// example module, sends two commands to a DM itself and prints the answers as the server stored them.
+// example module, sends two commands to a DM and one to a guild text channel itself and prints the
+// answers as the server stored them.
 //   dotnet run --project examples -- http://127.0.0.1:5080/ stand-in-token
 
 using System.Threading.Channels;
@@ -54,10 +55,11 @@ public static class Program
         output.WriteLine("Connected to the gateway.");
 
         var dm = (ITextChannel)await application.ChannelsRepository.GetAsync(3000);
-        foreach (var command in new[] { "+echo hello there", "+SAY hi" })
+        var guildText = (ITextChannel)await application.ChannelsRepository.GetAsync(2002);
+        foreach (var (channel, command) in new[] { (dm, "+echo hello there"), (dm, "+SAY hi"), (guildText, "+guild") })
         {
-            await dm.SendMessageAsync(command);
-            output.WriteLine($"Sent \"{command}\" to {dm.DisplayName}");
+            await channel.SendMessageAsync(command);
+            output.WriteLine($"Sent \"{command}\" to {channel.DisplayName}");
             var answer = await answers.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(30));
             output.WriteLine($"The server stored answer {answer.Id}: \"{answer.Content}\"");
         }

@@ -1,7 +1,6 @@
 using Pelrivio.Application;
 using Pelrivio.Application.Entities.Channels;
 using Pelrivio.Application.Entities.Channels.Guilds;
-using Pelrivio.Application.Entities.Channels.Partial;
 using Pelrivio.Application.Entities.Channels.Private;
 using Pelrivio.Application.Entities.Messages;
 using Pelrivio.Application.Model.Guild;
@@ -10,7 +9,6 @@ using Pelrivio.Application.Model.Messages.Embeds;
 using Pelrivio.Core;
 using Pelrivio.Core.Credentials;
 using Pelrivio.Core.Types;
-using Pelrivio.Dto.Channels;
 using Pelrivio.Gateway;
 using Pelrivio.StandIn;
 
@@ -43,7 +41,7 @@ public class ApplicationTests {
         var link = Assert.IsType<GuildLinkChannel>(await channels.GetAsync(2001));
         Assert.Equal("https://example.invalid/docs", link.Url);
         Assert.Same(await channels.GetAsync(2000), Assert.IsType<GuildCategory>(link.Parent));
-        Assert.Equal(ChannelType.GuildText, Assert.IsType<PartialChannel>(await channels.GetAsync(2002)).Type);
+        Assert.Same(link.Parent, Assert.IsType<GuildTextChannel>(await channels.GetAsync(2002)).Parent);
         Assert.Equal("Alice", Assert.IsType<Dm>(await channels.GetAsync(3000)).DisplayName);
         Assert.Equal("Alice, bob", Assert.IsType<GroupDm>(await channels.GetAsync(3002)).DisplayName);
 

@@ -15,6 +15,7 @@ public class ExampleTests {
         await Program.RunAsync(standIn.ApiUri, standIn.Token, output).WaitAsync(TimeSpan.FromSeconds(60));
         Assert.Contains("answer 10002: \"Echo: hello there\"", output.ToString());
         Assert.Contains("answer 10004: \"Echo: hi\"", output.ToString());
+        Assert.Contains("answer 10006: \"This is guild 1000.\"", output.ToString());
     }
 
     [Fact]

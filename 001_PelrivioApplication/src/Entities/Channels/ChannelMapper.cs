@@ -18,9 +18,9 @@ internal sealed class ChannelMapper
     }
 
     /// <summary>
-    /// Categories, link channels, DMs and group DMs get their classes, other types a
-    /// PartialChannel. A link channel's parent is the cached parent's ref, null if it is not
-    /// cached; recipients go into the users cache.
+    /// Categories, link and text channels, DMs and group DMs get their classes, other types a
+    /// PartialChannel. A link or text channel's parent is the cached parent's ref, null if it is
+    /// not cached; recipients go into the users cache.
     /// </summary>
     public IChannel MapFromResponse(ChannelResponse response)
     {
@@ -37,7 +37,13 @@ internal sealed class ChannelMapper
                 Id = response.Id,
                 Name = response.Name!,
                 Url = response.Url!,
-                ParentRef = response.ParentId is { } parentId ? app.Channels.GetValueOrDefault(parentId) : null
+                ParentRef = ParentRef(response)
+            },
+            ChannelType.GuildText => new GuildTextChannel(app, GuildRef(response))
+            {
+                Id = response.Id,
+                Name = response.Name!,
+                ParentRef = ParentRef(response)
             },
             ChannelType.Dm => new Dm(app, RecipientsRef(response)) { Id = response.Id },
             ChannelType.GroupDm => new GroupDm(app, RecipientsRef(response))
@@ -67,6 +73,11 @@ internal sealed class ChannelMapper
             response.GuildId!.Value,
             id => new CacheRef<Guild>(id, new Guild { Id = id })
         );
+    }
+
+    private CacheRef<IChannel>? ParentRef(ChannelResponse response)
+    {
+        return response.ParentId is { } parentId ? _fluxerApplication.Channels.GetValueOrDefault(parentId) : null;
     }
 
     private CacheRef<GlobalUser>[] RecipientsRef(ChannelResponse response)

@@ -1,12 +1,27 @@
 using System.Runtime.CompilerServices;
 using Pelrivio.Application.Common;
 using Pelrivio.Application.Entities.Messages;
+using Pelrivio.Application.Model.Messages;
+using Pelrivio.Dto.Channels.Text.Messages;
 using Pelrivio.Rest.Channel.Messages;
 
 namespace Pelrivio.Application.Entities.Channels;
 
 internal static class RequestBuilderExtensions
 {
+    /// <summary>
+    /// Creates the message in the builder's channel and maps the stored message.
+    /// </summary>
+    internal static async Task<Message> SendMessageAsync(
+        this MessagesRequestBuilder messagesRequestBuilder,
+        MessageMapper messageMapper,
+        MessageCreate message
+    )
+    {
+        var response = await messagesRequestBuilder.CreateAsync(new MessageCreateRequest(message.Content));
+        return messageMapper.MapFromResponse(response);
+    }
+
     /// <summary>
     /// Pages backwards through pinned messages, up to limit in total, fetching limitPerPage at a
     /// time; before bounds the first request.

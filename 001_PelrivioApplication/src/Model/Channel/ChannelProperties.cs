@@ -11,3 +11,5 @@ public class ChannelProperties
 public class CategoryProperties : ChannelProperties;
 
 public class LinkChannelProperties : ChannelProperties;
+
+public class TextChannelProperties : ChannelProperties;

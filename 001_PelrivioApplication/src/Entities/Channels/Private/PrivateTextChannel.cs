@@ -3,7 +3,6 @@ using Pelrivio.Application.Entities.Users;
 using Pelrivio.Application.Model.Messages;
 using Pelrivio.Application.State.Ref;
 using Pelrivio.Core.Types;
-using Pelrivio.Dto.Channels.Text.Messages;
 using Pelrivio.Rest.Channel;
 
 namespace Pelrivio.Application.Entities.Channels.Private;
@@ -33,10 +32,9 @@ public abstract class PrivateTextChannel : ITextChannel
     public virtual string DisplayName =>
         string.Join(", ", _recipientsRef.Select(r => r.Value.GlobalName ?? r.Value.Username));
 
-    public async Task<Message> SendMessageAsync(MessageCreate message)
+    public Task<Message> SendMessageAsync(MessageCreate message)
     {
-        var response = await RequestBuilder.Messages.CreateAsync(new MessageCreateRequest(message.Content));
-        return FluxerApplication.MessageMapper.MapFromResponse(response);
+        return RequestBuilder.Messages.SendMessageAsync(FluxerApplication.MessageMapper, message);
     }
 
     public IAsyncEnumerable<IReadOnlyList<Message>> GetPinnedMessagesAsync(
