@@ -42,10 +42,8 @@ public static class StandInServer {
 
         app.UseWebSockets();
         app.Use(async (context, next) => {
-            if (context.Request.Path == "/gateway") {
-                if (context.WebSockets.IsWebSocketRequest) await gateway.RunAsync(await context.WebSockets.AcceptWebSocketAsync(), token);
-                else context.Response.StatusCode = 400;
-            }
+            if (context.Request.Path == "/gateway")
+                await gateway.RunAsync(await context.WebSockets.AcceptWebSocketAsync(), token);
             else if (context.Request.Headers.Authorization.ToString() != $"Bot {token}")
                 await Json(Error(0, "401: Unauthorized"), 401).ExecuteAsync(context);
             else await next(context);
@@ -71,17 +69,8 @@ public static class StandInServer {
             return Json(message);
         });
 
-        app.MapGet("/channels/{id}/messages/pins", (string id, int? limit, string? before) => {
-            if (state.Channel(id) is null) return NotFound();
-            DateTimeOffset? cursor = null;
-            if (before is not null) {
-                // An unescaped '+' of an offset arrives as a space.
-                if (!DateTimeOffset.TryParse(before.Replace(' ', '+'), CultureInfo.InvariantCulture, DateTimeStyles.None, out var b))
-                    return Json(Error(50035, "Invalid before"), 400);
-                cursor = b;
-            }
-            return Json(state.Pins(id, limit is > 0 ? limit.Value : 50, cursor));
-        });
+        app.MapGet("/channels/{id}/messages/pins", (string id, int limit, DateTimeOffset? before) =>
+            state.Channel(id) is null ? NotFound() : Json(state.Pins(id, limit, before)));
 
         app.MapPost("/channels/{id}/invites", (string id, JsonObject body) => {
             if (state.Channel(id) is null) return NotFound();
@@ -155,7 +144,7 @@ internal sealed class Gateway(StandInState state, IConfiguration config, IHostAp
         if (op == Op.Identify) {
             var session = new Session(Guid.NewGuid().ToString("N"));
             Attach(connection, session);
-            await DispatchAsync(connection, "READY", new JsonObject { ["session_id"] = session.Id, ["user"] = state.BotUser });
+            await DispatchAsync(connection, "READY", new JsonObject { ["session_id"] = session.Id });
             foreach (var guild in state.GuildCreates()) await DispatchAsync(connection, "GUILD_CREATE", guild);
             return;
         }

@@ -24,10 +24,4 @@ public sealed class SnowflakeJsonConverter : JsonConverter<Snowflake> {
 
     public override void Write(Utf8JsonWriter writer, Snowflake value, JsonSerializerOptions options) =>
         writer.WriteStringValue(value.ToString());
-
-    public override Snowflake ReadAsPropertyName(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
-        new(ulong.Parse(reader.GetString()!, CultureInfo.InvariantCulture));
-
-    public override void WriteAsPropertyName(Utf8JsonWriter writer, Snowflake value, JsonSerializerOptions options) =>
-        writer.WritePropertyName(value.ToString());
 }
