@@ -6,6 +6,7 @@ using Pelrivio.Application.Entities.Messages;
 using Pelrivio.Application.Model.Guild;
 using Pelrivio.Application.Model.Messages;
 using Pelrivio.Application.Model.Messages.Embeds;
+using Pelrivio.Application.State.Ref;
 using Pelrivio.Core;
 using Pelrivio.Core.Credentials;
 using Pelrivio.Core.Types;
@@ -42,6 +43,8 @@ public class ApplicationTests {
         Assert.Equal("https://example.invalid/docs", link.Url);
         Assert.Same(await channels.GetAsync(2000), Assert.IsType<GuildCategory>(link.Parent));
         Assert.Same(link.Parent, Assert.IsType<GuildTextChannel>(await channels.GetAsync(2002)).Parent);
+        // A get cancelled before its request leaves nothing behind for the next get of that id.
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => channels.GetAsync(3000, new CancellationToken(true)));
         Assert.Equal("Alice", Assert.IsType<Dm>(await channels.GetAsync(3000)).DisplayName);
         Assert.Equal("Alice, bob", Assert.IsType<GroupDm>(await channels.GetAsync(3002)).DisplayName);
 
@@ -78,6 +81,8 @@ public class ApplicationTests {
         Assert.Equal(invite.CreatedAt.AddHours(1), invite.ExpiresAt);
         Assert.Equal(new GuildMetadata(1000, "Stand-in Guild", "5e7a9c1d"), invite.Guild);
         Assert.Same(link, invite.Channel.Value);
+        CacheRef<IChannel>? noChannel = null;
+        Assert.False(noChannel == invite.Channel);
         Assert.Equal("stand-in-bot", invite.Inviter!.Value!.Username);
         Assert.Equal((3, 2), (invite.MemberCount, invite.PresenceCount));
     }

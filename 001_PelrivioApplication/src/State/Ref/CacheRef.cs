@@ -38,11 +38,12 @@ public class CacheRef<T> : IEquatable<CacheRef<T>>, ICacheRef<T>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(_value, Id);
+        // Only the id: the value is swapped in place, and the hash must not change with it.
+        return Id.GetHashCode();
     }
 
-    public static bool operator ==(CacheRef<T> left, CacheRef<T> right) => left.Equals(right);
-    public static bool operator !=(CacheRef<T> left, CacheRef<T> right) => !(left == right);
+    public static bool operator ==(CacheRef<T>? left, CacheRef<T>? right) => left?.Equals(right) ?? right is null;
+    public static bool operator !=(CacheRef<T>? left, CacheRef<T>? right) => !(left == right);
 
 
 }

@@ -18,4 +18,4 @@ public record UpdateVoiceState(
     bool SelfStream = false,
     bool IsMobile = false,
     string[]? ViewerStreamKeys = null,
-    GuildMemberResponse? Member = null);
+    GuildMemberResponse? Member = null) : GatewayEvent;

@@ -254,7 +254,14 @@ public sealed partial class GatewayClient {
         // Subscribe to the response event
         GuildMemberCountUpdate += OnGuildMemberCountsUpdate;
         
-        await RequestPresenceCountAsync(guildIds, nonce, cancellationToken);
+        try {
+            await RequestPresenceCountAsync(guildIds, nonce, cancellationToken);
+        }
+        catch {
+            // No reply comes for a request that was not sent.
+            GuildMemberCountUpdate -= OnGuildMemberCountsUpdate;
+            throw;
+        }
 
         return await tcs.Task;
 
@@ -698,12 +705,12 @@ public sealed partial class GatewayClient {
 
     /// <summary>
     /// Shared by the timer and by server heartbeat requests. It sends a beat only if the server has
-    /// not gone silent.
+    /// not gone silent. Nothing awaits it, so a failed send or disconnect is logged here.
     /// </summary>
     private void ProcessHeartbeatRequest(object? state) => Task.Run(async () => {
         if (await ValidateServerHeartbeat())
             await SendHeartbeatAsync();
-    });
+    }).ContinueWith(t => Log.GatewayPayloadException(_logger, t.Exception!.InnerException!), TaskContinuationOptions.OnlyOnFaulted);
 
 
     /// <summary>
