@@ -17,14 +17,14 @@ public record GatewayGuildDelete(Snowflake Id, bool? Unavailable);
 public record GatewayGuildMemberDelete(Snowflake GuildId, UserPartialResponse User);
 
 /// <summary>
-/// Serialized through the hand-written metadata in GatewayJsonContext.2.cs.
+/// Serialized through the hand-written metadata in GatewayJsonContext.HandWritten.cs.
 /// </summary>
 public record GatewayBanData(Snowflake GuildId, GatewayBanUser User);
 
 public record GatewayBanUser(Snowflake Id);
 
 /// <summary>
-/// Emojis is the full current set. Serialized through GatewayJsonContext.2.cs.
+/// Emojis is the full current set. Serialized through GatewayJsonContext.HandWritten.cs.
 /// </summary>
 public record GatewayEmojiUpdate(Snowflake GuildId, GuildEmojiResponse[] Emojis);
 

@@ -25,7 +25,7 @@ public sealed partial class FluxerJsonProtocol : IWebSocketProtocol<GatewayPaylo
     }
 
     /// <summary>
-    /// The generated context, then the hand-written metadata of GatewayJsonContext.2.cs.
+    /// The generated context, then the hand-written metadata of GatewayJsonContext.HandWritten.cs.
     /// </summary>
     public JsonSerializerOptions Options { get; }
 
