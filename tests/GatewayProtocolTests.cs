@@ -60,7 +60,7 @@ public class GatewayProtocolTests {
         Assert.True(data.GetProperty("presence").GetProperty("mobile").GetBoolean());
         Assert.False(data.GetProperty("presence").GetProperty("afk").GetBoolean());
 
-        Assert.Equal(5, Write(GatewayOpCode.Heartbeat, (int?)5).GetProperty("data").GetInt32());
+        Assert.Equal(5, Write(GatewayOpCode.Heartbeat, 5).GetProperty("data").GetInt32());
         Assert.False(Write(GatewayOpCode.Heartbeat, null).TryGetProperty("data", out _));
 
         var presence = Write(GatewayOpCode.PresenceUpdate, new PresenceUpdate(UserStatus.Dnd, Mobile: false, Afk: true, new CustomStatus("away"))).GetProperty("data");

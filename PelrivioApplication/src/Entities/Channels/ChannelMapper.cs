@@ -24,29 +24,28 @@ internal sealed class ChannelMapper
     /// </summary>
     public IChannel MapFromResponse(ChannelResponse response)
     {
-        var app = _fluxerApplication;
         return response.Type switch
         {
-            ChannelType.GuildCategory => new GuildCategory(app, GuildRef(response))
+            ChannelType.GuildCategory => new GuildCategory(_fluxerApplication, GuildRef(response))
             {
                 Id = response.Id,
                 Name = response.Name!
             },
-            ChannelType.GuildLink => new GuildLinkChannel(app, GuildRef(response))
+            ChannelType.GuildLink => new GuildLinkChannel(_fluxerApplication, GuildRef(response))
             {
                 Id = response.Id,
                 Name = response.Name!,
                 Url = response.Url!,
                 ParentRef = ParentRef(response)
             },
-            ChannelType.GuildText => new GuildTextChannel(app, GuildRef(response))
+            ChannelType.GuildText => new GuildTextChannel(_fluxerApplication, GuildRef(response))
             {
                 Id = response.Id,
                 Name = response.Name!,
                 ParentRef = ParentRef(response)
             },
-            ChannelType.Dm => new Dm(app, RecipientsRef(response)) { Id = response.Id },
-            ChannelType.GroupDm => new GroupDm(app, RecipientsRef(response))
+            ChannelType.Dm => new Dm(_fluxerApplication, RecipientsRef(response)) { Id = response.Id },
+            ChannelType.GroupDm => new GroupDm(_fluxerApplication, RecipientsRef(response))
             {
                 Id = response.Id,
                 Name = response.Name!,

@@ -731,10 +731,9 @@ public sealed partial class GatewayClient {
         var dueTime = TimeSpan.FromMilliseconds(helloEvent.HeartbeatInterval);
 
         // Cut our heartbeat interval to help us calculate the "jitter", we need a first heartbeat to be sent.
-        var random = Random.Shared;
         // The first beat comes after a random fraction in [0, 1) of the interval. For example,
         // with 41250 ms and 0.5, the first beat is at 20625 ms, then one every 41250 ms.
-        var randomJitter = random.NextDouble();
+        var randomJitter = Random.Shared.NextDouble();
         var jitteredDueTime = dueTime * randomJitter;
 
         Log.HelloReceived(_logger, dueTime);
@@ -813,8 +812,7 @@ public sealed partial class GatewayClient {
 
         // After a forced beat, the next timed beat lands at a random point in the first 70% of the
         // interval. For example, 40 s times 0.7 times 0.5 gives 14 s, then the regular period.
-        var random = Random.Shared;
-        var randomResponseDue = random.NextDouble();
+        var randomResponseDue = Random.Shared.NextDouble();
 
         (_heartbeatTimer ?? throw new InvalidOperationException()).Change(dueTime * 0.7 * randomResponseDue, dueTime);
     }

@@ -36,11 +36,9 @@ public class GuildNestedChannel<TSelf, TProperties>
     {
         // Maps the invite response into GuildChannelInviteMetadata; the cast throws if the mapper
         // returns another type.
-        var inviteMapper = FluxerApplication.InviteMapper;
-
         var inviteResponse = await RequestBuilder.CreateInviteAsync(
             new ChannelInviteCreateRequest((int?)maxAge?.TotalSeconds, maxUses, temporary, unique)
         );
-        return (GuildChannelInviteMetadata)inviteMapper.MapFromResponse(inviteResponse);
+        return (GuildChannelInviteMetadata)FluxerApplication.InviteMapper.MapFromResponse(inviteResponse);
     }
 }
