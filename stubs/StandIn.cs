@@ -95,7 +95,7 @@ public static class StandInServer {
 /// each answered by its dispatch. Sessions outlive their socket so that they can be resumed.
 /// </summary>
 internal sealed class Gateway(StandInState state, IConfiguration config, IHostApplicationLifetime lifetime) {
-    private enum Op { Dispatch = 0, Heartbeat = 1, Identify = 2, PresenceUpdate = 3, VoiceStateUpdate = 4, Resume = 6, RequestGuildCounts = 14 }
+    private enum Op { Dispatch = 0, Heartbeat = 1, Identify = 2, PresenceUpdate = 3, VoiceStateUpdate = 4, Resume = 6, InvalidSession = 9, Hello = 10, HeartbeatAck = 11, RequestGuildCounts = 14 }
 
     private sealed class Session(string id) {
         public string Id { get; } = id;
@@ -115,7 +115,7 @@ internal sealed class Gateway(StandInState state, IConfiguration config, IHostAp
         var connection = new Connection(socket);
         using var stop = CancellationTokenSource.CreateLinkedTokenSource(lifetime.ApplicationStopping);
         try {
-            await SendAsync(connection, 10, new JsonObject { ["heartbeat_interval"] = config.GetValue("HeartbeatInterval", 41250) });
+            await SendAsync(connection, Op.Hello, new JsonObject { ["heartbeat_interval"] = config.GetValue("HeartbeatInterval", 41250) });
             while (await ReceiveAsync(socket, stop.Token) is { } text) {
                 if (socket.State != WebSocketState.Open) continue; // closing: wait for the client's close
                 if (JsonNode.Parse(text) is not JsonObject payload || ReadOpcode(payload["opcode"]) is not { } op) continue;
@@ -138,7 +138,7 @@ internal sealed class Gateway(StandInState state, IConfiguration config, IHostAp
 
     private async Task HandleAsync(Connection connection, Op op, JsonObject data) {
         if (op == Op.Heartbeat) {
-            await SendAsync(connection, 11);
+            await SendAsync(connection, Op.HeartbeatAck);
             return;
         }
         if (op == Op.Identify) {
@@ -152,7 +152,7 @@ internal sealed class Gateway(StandInState state, IConfiguration config, IHostAp
             Session? session;
             lock (_sessions) _sessions.TryGetValue(StandInState.Str(data["session_id"]) ?? "", out session);
             if (session is null) {
-                await SendAsync(connection, 9, false);
+                await SendAsync(connection, Op.InvalidSession, false);
                 return;
             }
             Attach(connection, session);
@@ -207,13 +207,13 @@ internal sealed class Gateway(StandInState state, IConfiguration config, IHostAp
         return Enum.TryParse<Op>(StandInState.Str(node)?.Replace("_", ""), true, out var op) ? op : null;
     }
 
-    private static Task DispatchAsync(Connection connection, string name, JsonNode? data) => SendAsync(connection, 0, data, name);
+    private static Task DispatchAsync(Connection connection, string name, JsonNode? data) => SendAsync(connection, Op.Dispatch, data, name);
 
     /// <summary>Sends one payload; a dispatch takes the session's next sequence number.</summary>
-    private static async Task SendAsync(Connection connection, int opcode, JsonNode? data = null, string? name = null) {
+    private static async Task SendAsync(Connection connection, Op opcode, JsonNode? data = null, string? name = null) {
         await connection.SendLock.WaitAsync();
         try {
-            var payload = new JsonObject { ["opcode"] = opcode, ["data"] = data };
+            var payload = new JsonObject { ["opcode"] = (int)opcode, ["data"] = data };
             if (name is not null) {
                 payload["sequence"] = ++connection.Session!.Sequence;
                 payload["type"] = name;

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using Pelrivio.Core;
 using Pelrivio.Core.Credentials;
 using Pelrivio.Gateway;
+using Pelrivio.Gateway.Model;
 using System.Threading.Channels;
 using Pelrivio.Gateway.Model.Data.Channel.Message;
 
@@ -35,21 +36,21 @@ public class GatewayClientScriptedTests : IAsyncLifetime {
         _run = client.RunAsync(_server.Uri, _stop.Token);
         var connection = await _server.NextConnectionAsync();
         await connection.HelloAsync(interval);
-        Assert.Equal("scripted", (await connection.ReceiveAsync(2)).GetProperty("token").GetString());
+        Assert.Equal("scripted", (await connection.ReceiveAsync(GatewayOpCode.Identify)).GetProperty("token").GetString());
         await connection.DispatchAsync("READY", sequence, $$"""{"session_id":"{{session}}"}""");
         return (client, connection);
     }
 
     private static async Task ResumesAsync(ScriptedGateway.Connection connection, string session, int sequence) {
         await connection.HelloAsync(60000);
-        var resume = await connection.ReceiveAsync(6);
+        var resume = await connection.ReceiveAsync(GatewayOpCode.Resume);
         Assert.Equal((session, sequence), (resume.GetProperty("session_id").GetString(), resume.GetProperty("sequence").GetInt32()));
     }
 
     [Fact]
     public async Task HeartbeatsCarryTheSequenceAndASilentServerIsLeft() {
         var (client, first) = await ConnectAsync(200, "s1", 5);
-        Assert.Equal(5, (await first.ReceiveAsync(1)).GetInt32());
+        Assert.Equal(5, (await first.ReceiveAsync(GatewayOpCode.Heartbeat)).GetInt32());
 
         // No acknowledgement comes, so after 1.2 intervals the client drops this connection and resumes.
         var second = await _server.NextConnectionAsync();
@@ -57,7 +58,7 @@ public class GatewayClientScriptedTests : IAsyncLifetime {
 
         // A server heartbeat request is answered at once, long before the 60 s interval.
         await second.SendAsync("""{"opcode":1}""");
-        Assert.Equal(5, (await second.ReceiveAsync(1)).GetInt32());
+        Assert.Equal(5, (await second.ReceiveAsync(GatewayOpCode.Heartbeat)).GetInt32());
         await second.SendAsync("""{"opcode":11}""");
         while (client.LastLatency == TimeSpan.Zero)
             await Task.Delay(10).WaitAsync(Timeout);
@@ -85,7 +86,7 @@ public class GatewayClientScriptedTests : IAsyncLifetime {
         await third.SendAsync("""{"opcode":9,"data":false}""");
         var fourth = await _server.NextConnectionAsync();
         await fourth.HelloAsync(60000);
-        await fourth.ReceiveAsync(2);
+        await fourth.ReceiveAsync(GatewayOpCode.Identify);
         await fourth.DispatchAsync("READY", 1, """{"session_id":"s2"}""");
         while (client.SessionId != "s2")
             await Task.Delay(10).WaitAsync(Timeout);
@@ -109,6 +110,6 @@ public class GatewayClientScriptedTests : IAsyncLifetime {
         }
 
         await connection.SendAsync("""{"opcode":1}""");
-        Assert.Equal(4, (await connection.ReceiveAsync(1)).GetInt32());
+        Assert.Equal(4, (await connection.ReceiveAsync(GatewayOpCode.Heartbeat)).GetInt32());
     }
 }

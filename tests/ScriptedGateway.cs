@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
+using Pelrivio.Gateway.Model;
 
 namespace Pelrivio.Tests;
 
@@ -58,7 +59,7 @@ public sealed class ScriptedGateway : IAsyncDisposable {
         /// <summary>
         /// The data of the client's next frame with this opcode; frames with other opcodes are skipped.
         /// </summary>
-        public async Task<JsonElement> ReceiveAsync(int opcode) {
+        public async Task<JsonElement> ReceiveAsync(GatewayOpCode opcode) {
             using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
             while (true) {
                 var buffer = new byte[64 * 1024];
@@ -69,7 +70,7 @@ public sealed class ScriptedGateway : IAsyncDisposable {
                     count += result.Count;
                 } while (!result.EndOfMessage);
                 var frame = JsonDocument.Parse(buffer.AsMemory(0, count)).RootElement;
-                if (frame.GetProperty("opcode").GetInt32() == opcode)
+                if ((GatewayOpCode)frame.GetProperty("opcode").GetInt32() == opcode)
                     return frame.TryGetProperty("data", out var data) ? data : default;
             }
         }
